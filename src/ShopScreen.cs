@@ -509,6 +509,7 @@ public class ShopScreen : UFEScreen
         currentCharacterInfo.upgradingPowerCombo2.Upgrade();
 
         UpdateUpgradeButtons();
+        playerExperience.DecreaseExp(totalSpendingExp);
         UpdateAllText();
         UpdateStatBars();
         ResetTotalSpendingExp();
