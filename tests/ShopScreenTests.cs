@@ -252,14 +252,15 @@ public class ShopScreenTests
     [Fact]
     public void LastLevelShowsMaxAndStarsFollowLevels()
     {
-        foreach (string stat in new[] { "strength", "speed", "technique", "combo1", "combo2" })
+        string[] stats = { "strength", "speed", "technique", "combo1", "combo2" };
+        foreach (string stat in stats)
             PlayerPrefs.SetInt("Kai_" + stat + "_level", 2);
         PlayerPrefs.SetInt("Mira_strength_level", 3);
         ShopScreen screen = Open(0);
         Assert.Equal(Color.white, screen.stars[1].color);
         Assert.NotEqual(Color.white, screen.stars[2].color);
 
-        foreach (string stat in new[] { "strength", "speed", "technique", "combo1", "combo2" })
+        foreach (string stat in stats)
             PlayerPrefs.SetInt("Kai_" + stat + "_level", 3);
         screen.TrySelectCharacter(0);
         Assert.Equal(Color.white, screen.stars[2].color);
