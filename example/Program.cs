@@ -70,7 +70,7 @@ public static class Program
             line += " \"" + text.text + "\"" + ColorOf(text.color);
         Image image = gameObject.GetComponent<Image>();
         if (image)
-            line += (image.sprite ? " sprite=" + image.sprite.name : "") + " fill=" + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + ColorOf(image.color);
+            line += (image.sprite ? " sprite=" + image.sprite.texture.name : "") + " fill=" + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + ColorOf(image.color);
         Button button = gameObject.GetComponent<Button>();
         if (button)
             line += button.interactable ? " [on]" : " [off]";

@@ -127,7 +127,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { name = texture.name, texture = texture };
+            return new Sprite { texture = texture };
         }
     }
 
