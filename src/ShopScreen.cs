@@ -170,6 +170,7 @@ public class ShopScreen : UFEScreen
         if (!lockSelection) 
         {
             TrySelectCharacter (0);
+            UpdatePageButton();
         }
         else
         {
@@ -812,15 +813,14 @@ public class ShopScreen : UFEScreen
     private void UpdateStars(double currentUpgradePercentage, double maxUpgradePercentage)
     {
         #region calculate min exp
-        // This uses the same inversion and combo averaging as UpdateStatBars, so the checkpoint is
-        // on the same scale.
-        double sum = statMaxValue.maxStrength + statMaxValue.maxSpeed + statMaxValue.maxTechnique + ((statMaxValue.maxComboPower1 + statMaxValue.maxComboPower2) / 2);
-        double valueOfCurrentLevelTotal = 
-            currentCharacterInfo.upgradingStrength.GetStatValueOfFirstLevel() + 
-            currentCharacterInfo.upgradingSpeed.GetStatValueOfFirstLevel() + 
-            (statMaxValue.maxTechnique - currentCharacterInfo.upgradingTechnique.GetStatValueOfFirstLevel()) +
-            ((currentCharacterInfo.upgradingPowerCombo1.GetStatValueOfFirstLevel() + currentCharacterInfo.upgradingPowerCombo2.GetStatValueOfFirstLevel()) / 2);
-        double minCheckPoint = CalculatePercentageForStat(valueOfCurrentLevelTotal,sum);
+        // This uses the same inversion, combo averaging and average of the four ratios as
+        // UpdateStatBars, so the checkpoint is on the same scale.
+        double minCheckPoint = (
+            CalculatePercentageForStat(currentCharacterInfo.upgradingStrength.GetStatValueOfFirstLevel(), statMaxValue.maxStrength) + 
+            CalculatePercentageForStat(currentCharacterInfo.upgradingSpeed.GetStatValueOfFirstLevel(), statMaxValue.maxSpeed) + 
+            CalculatePercentageForStat(statMaxValue.maxTechnique - currentCharacterInfo.upgradingTechnique.GetStatValueOfFirstLevel(), statMaxValue.maxTechnique) +
+            CalculatePercentageForStat((currentCharacterInfo.upgradingPowerCombo1.GetStatValueOfFirstLevel() + currentCharacterInfo.upgradingPowerCombo2.GetStatValueOfFirstLevel()) / 2,
+                                       (statMaxValue.maxComboPower1 + statMaxValue.maxComboPower2) / 2)) / 4;
         double max = maxUpgradePercentage - minCheckPoint;
         double percentage = (currentUpgradePercentage - minCheckPoint) / max;
 

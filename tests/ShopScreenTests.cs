@@ -61,6 +61,12 @@ public class ShopScreenTests
         Assert.Equal("LENA", screen.characterNameText.text);
         Assert.False(screen.nextButton.activeSelf);
         Assert.False(screen.previousButton.activeSelf);
+
+        // Shown again unlocked, paging works again.
+        ShopScreen.lockSelection = false;
+        screen.OnShow();
+        Assert.True(screen.nextButton.activeSelf);
+        Assert.False(screen.previousButton.activeSelf);
     }
 
     [Fact]
