@@ -99,7 +99,7 @@ public class PlayerVariable : System.Object
     {
         PlayerPrefs.SetInt(gameDifficultyKey,(int) difficulty);
 
-        if ((int)difficulty == (int) GameDifficulty.Easy)
+        if (difficulty == GameDifficulty.Easy)
         {
             UFE.SetAIDifficulty(AIDifficultyLevel.Easy);
         }
@@ -138,21 +138,17 @@ public class PlayerVariable : System.Object
 
     public bool IsCharacterUnlocked(int characterIndex)
     {
-        var keyIndex = PlayerPrefs.GetString(characterIndex + unlockableKey);
         // Any other stored value, or none, counts as locked.
-        var result = keyIndex.Equals(unlockedKey);
-        return result;
+        return PlayerPrefs.GetString(characterIndex + unlockableKey).Equals(unlockedKey);
     }
 
     private bool IsCharacterInited(int characterIndex)
     {
-        var result = !PlayerPrefs.GetString(characterIndex + unlockableKey).Equals(string.Empty);
-        return result;
+        return !PlayerPrefs.GetString(characterIndex + unlockableKey).Equals(string.Empty);
     }
 
     private void ResetUnlockingCharacter()
     {
-        var selectableCharacters = UFE.config.storyMode.selectableCharactersInStoryMode;
         var charactersVsMode = UFE.config.storyMode.selectableCharactersInVersusMode;
 
         foreach (var c in charactersVsMode)
@@ -174,7 +170,6 @@ public class PlayerVariable : System.Object
 
     public void InitUnlockingCharacter()
     {
-        var selectableCharacters = UFE.config.storyMode.selectableCharactersInStoryMode;
         var charactersVsMode = UFE.config.storyMode.selectableCharactersInVersusMode;
 
         foreach (var c in charactersVsMode)
