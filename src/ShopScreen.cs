@@ -272,13 +272,13 @@ public class ShopScreen : UFEScreen
             GameObject lockImage = characters[i].transform.FindChild("LockImage").gameObject;
             if (playerVariable.IsCharacterUnlocked(i))
             {
-                characters[i].GetComponent <Image>().color = Color.white;
+                characters[i].color = Color.white;
                 lockImage.SetActive(false);
             }
             else
             {
                 // A locked fighter is greyed out and gets its lock overlay.
-                characters[i].GetComponent <Image> ().color = Color.gray;
+                characters[i].color = Color.gray;
                 lockImage.SetActive(true);
             }
         }
@@ -501,8 +501,6 @@ public class ShopScreen : UFEScreen
     /// </summary>
     public void UpgradeButtonCallback()
     {
-        int exp = 0;
-
         currentCharacterInfo.upgradingStrength.Upgrade();
         currentCharacterInfo.upgradingSpeed.Upgrade();
         currentCharacterInfo.upgradingTechnique.Upgrade();
@@ -786,8 +784,7 @@ public class ShopScreen : UFEScreen
         double currentSpeedPercentage = CalculatePercentageForStat(currentSpeed, statMaxValue.maxSpeed);
         double currentStrengthPercentage = CalculatePercentageForStat(currentStrength, statMaxValue.maxStrength);
         double currentTechniquePercentage = CalculatePercentageForStat(currentTechnique, statMaxValue.maxTechnique);
-        double ctmp = (statMaxValue.maxComboPower1 + statMaxValue.maxComboPower2) / 2;
-        double currentComboPowerPercentage = CalculatePercentageForStat(currentComboPower, ctmp);
+        double currentComboPowerPercentage = CalculatePercentageForStat(currentComboPower, (statMaxValue.maxComboPower1 + statMaxValue.maxComboPower2) / 2);
         double currentAvgPercentage = (currentSpeedPercentage + currentStrengthPercentage + currentTechniquePercentage + currentComboPowerPercentage) / 4;
         
         UpdateStars(currentAvgPercentage,avgPercentage);
@@ -875,10 +872,7 @@ public class ShopScreen : UFEScreen
     public void TrySelectCharacter(int characterIndex)
     {
         this.characterIndex = characterIndex;
-        CharacterInfo[] characters = GetSelectableCharacters();
-        CharacterInfo character = characters [characterIndex];
-
-        currentCharacterInfo = character;
+        currentCharacterInfo = GetSelectableCharacters()[characterIndex];
 
         // An upgradeTemp of 1 is the starting pending value used whenever a fighter is selected.
         currentCharacterInfo.upgradingStrength.upgradeTemp = 1;
@@ -890,7 +884,7 @@ public class ShopScreen : UFEScreen
         ResetTotalSpendingExp();
         DisableButton(upgradeButton);
 
-        characterNameText.text = character.characterName;
+        characterNameText.text = currentCharacterInfo.characterName;
         // The number 1 passed here is the player slot whose model is shown.
         characterSelectionControl.CreatePlayerModel(1, characterIndex);
         // This must run after currentCharacterInfo is set, because it logs the fighter's name and
@@ -902,9 +896,7 @@ public class ShopScreen : UFEScreen
 
     private CharacterInfo GetCurrentSelectedCharacter()
     {
-        CharacterInfo[] characters = GetSelectableCharacters();
-        CharacterInfo character = characters[characterIndex];
-        return character;
+        return GetSelectableCharacters()[characterIndex];
     }
 
     /// <summary>
