@@ -715,7 +715,7 @@ public class ShopScreen : UFEScreen
         
         
 
-        if (stats[0].GetUpdradableLevel() > 0 &&
+        if (stats[0].GetUpgradableLevel() > 0 &&
             playerExperience.GetExp() >= price)
         {
             

@@ -91,7 +91,7 @@ public class UpgradingStat : System.Object
         return values[GetLastLevel()];
     }
 
-    public int GetUpdradableLevel()
+    public int GetUpgradableLevel()
     {
         return GetLastLevel() - GetLevelByUpgradeTemp();
     }
